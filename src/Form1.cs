@@ -691,7 +691,7 @@ namespace SiteLinkChecker {
                         // Up to 99 attempts are made. If none gives a reader, the page keeps its
                         // OK result but its links are not collected.
                         for (tryCount = 1; tryCount < 100; tryCount++) {
-                            sm = res.Content.ReadAsStream();
+                            sm = await res.Content.ReadAsStreamAsync();
                             if (sm != null) {
                                 reader = new StreamReader(sm);
                                 if (reader != null) break;
