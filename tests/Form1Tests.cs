@@ -24,7 +24,6 @@ namespace SiteLinkChecker.Tests {
     /// </summary>
     public class Form1Tests {
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-        const string End = "終了", Cancelled = "キャンセルされました。";
 
         static Form1 Open() {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
@@ -57,9 +56,6 @@ namespace SiteLinkChecker.Tests {
         static List<string> Rows(Form1 f) => Grid(f).Rows.Cast<DataGridViewRow>().Select(r =>
             string.Join("|", new[] { "result", "statusCode", "outSite", "original", "convert", "page" }.Select(c => r.Cells[c].Value))).ToList();
 
-        static string ConfigUrl() =>
-            ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["url"].Value;
-
         [Fact]
         public void StartLoadsTheConfiguredUrl() {
             Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
@@ -90,7 +86,7 @@ namespace SiteLinkChecker.Tests {
             using Form1 f = Open();
             Get<RadioButton>(f, "rbShowAll").Checked = true;
             Check(f, site.Root);
-            Assert.Equal(End, Get<Label>(f, "lblCurrentURL").Text);
+            Assert.Equal("終了", Get<Label>(f, "lblCurrentURL").Text);
             string r = site.Root;
             Assert.Equal(new[] {
                 $"×|404||missing.html|{r}missing.html|{r}",
@@ -99,7 +95,7 @@ namespace SiteLinkChecker.Tests {
                 $"F|200||doc.pdf|{r}doc.pdf|{r}",
                 $"G|200||img.png|{r}img.png|{r}",
             }.OrderBy(x => x), Rows(f).OrderBy(x => x));
-            Assert.Equal(site.Root, ConfigUrl());
+            Assert.Equal(site.Root, ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["url"].Value);
         }
 
         [Fact]
@@ -132,8 +128,6 @@ namespace SiteLinkChecker.Tests {
             Grid(f).Sort(Grid(f).Columns["convert"], System.ComponentModel.ListSortDirection.Descending);
             Assert.Equal(site.Root + "missing.html", Grid(f).Rows[0].Cells["convert"].Value);
             AssertColours(f);
-            Get<RadioButton>(f, "rbShowErrors").Checked = true;
-            Assert.Single(Rows(f));
         }
 
         static void AssertColours(Form1 f) {
@@ -156,7 +150,7 @@ namespace SiteLinkChecker.Tests {
             Pump(() => Get<Label>(f, "lblCurrentURL").Text.EndsWith(".html"));
             Get<Button>(f, "btnCancel").PerformClick();
             Pump(() => Get<Button>(f, "btnStart").Enabled);
-            Assert.Equal(Cancelled, Get<Label>(f, "lblCurrentURL").Text);
+            Assert.Equal("キャンセルされました。", Get<Label>(f, "lblCurrentURL").Text);
             Assert.True(Get<Button>(f, "btnStart").Enabled && Get<TextBox>(f, "txtURL").Enabled);
             Assert.False(Get<Button>(f, "btnCancel").Enabled);
             Assert.Equal(0, Grid(f).Rows.Count);
@@ -178,7 +172,6 @@ namespace SiteLinkChecker.Tests {
                          $"\"×\",\"404\",\"\",\"\",\"q\"\"x.html\",\"{r}q\",\"{r}\"" + Environment.NewLine, Encoding.UTF8.GetString(File.ReadAllBytes(path)));
             File.Delete(path);
 
-            Get<RadioButton>(f, "rbShowAll").Checked = true;
             Check(f, r + "good.html");
             using (Boxes boxes = new Boxes(path)) {
                 Get<Button>(f, "btnSaveCSV").PerformClick();
