@@ -192,9 +192,7 @@ namespace SiteLinkChecker.Tests {
             using Form1 f = Open();
             foreach (var c in cases) {
                 using Boxes boxes = new Boxes(null);
-                Get<TextBox>(f, "txtURL").Text = c.Key;
-                Get<Button>(f, "btnStart").PerformClick();
-                Pump(() => boxes.Seen.Count > 0 && Get<Button>(f, "btnStart").Enabled);
+                Check(f, c.Key);
                 Assert.Contains(c.Value, boxes.Seen[0]);
                 Assert.True(Get<TextBox>(f, "txtURL").Enabled && !Get<Button>(f, "btnCancel").Enabled);
             }
