@@ -181,12 +181,17 @@ namespace SiteLinkChecker {
             string strOriginal = string.Empty;
             Regex regHost = new Regex("^(?<host>https?://[^/]+)", RegexOptions.IgnoreCase);
             Regex regHttp = new Regex("(?<url>https?://[^#\"'\\s]+)", RegexOptions.IgnoreCase);
+            Regex regScheme = new Regex("^[a-z][a-z0-9+.-]*:", RegexOptions.IgnoreCase);
             Match mHost;
 
             if (mURL.Success) {
                 //# 対象URLが有効データならば
                 strURIstring = mURL.Groups["url"].Value;
                 strOriginal = strURIstring;
+                // A protocol-relative link "//host/path" takes the scheme of _Host.
+                if (strURIstring.StartsWith("//")) {
+                    strURIstring = _Host.Remove(_Host.IndexOf("//")) + strURIstring;
+                }
                 mHost = regHost.Match(strURIstring);
                 if (mHost.Success) {
                     //絶対パス記述
@@ -265,8 +270,8 @@ namespace SiteLinkChecker {
                         }
                         else if (i == 0 && tmp[i] == ".") {
                             // Only a leading "./" is removed. i is 0 here, so the first two
-                            // characters go.
-                            strURIstring = strURIstring.Remove(i, 2);
+                            // characters go, or the one of a lone ".".
+                            strURIstring = strURIstring.Remove(i, Math.Min(2, strURIstring.Length));
                         }
                     }
 
@@ -289,8 +294,9 @@ namespace SiteLinkChecker {
                     if (up > 0) {
                         // Each "../" is three characters, so this cuts the leading ones. For
                         // "../../img/x.png" up is 2, so 6 characters go and "img/x.png" is left.
-                        // It assumes every ".." segment comes first.
-                        strURIstring = strURIstring.Remove(0, up * 3);
+                        // A last ".." without its slash leaves nothing. It assumes every ".."
+                        // segment comes first.
+                        strURIstring = strURIstring.Remove(0, Math.Min(up * 3, strURIstring.Length));
                         // One directory is dropped per "..". Once no path slash is left it stops
                         // at the host, so extra ".." cannot climb above the site root.
                         for (int i = 0; i < up; i++) {
@@ -362,7 +368,8 @@ namespace SiteLinkChecker {
                         _URLs.Add(strURIstring, info);
                     }
                 }
-                else {
+                // Links with another scheme, such as mailto:, tel: or javascript:, are not checked.
+                else if (!regScheme.IsMatch(strURIstring)) {
                     MyLink linkInfo = new MyLink {
                         originalLink = strOriginal,
                         recognizedLink = myUriEncode(strOriginal),
@@ -675,7 +682,7 @@ namespace SiteLinkChecker {
                 // a block that can be left early.
                 while ((int)res.StatusCode < 400) {
                     _URLs[_strCurrentPath].Result = ResultType.OK;
-                    if (CheckType(res.Content.Headers.ContentType.ToString())) {
+                    if (CheckType(res.Content.Headers.ContentType?.ToString() ?? "")) {
                         // RequestUri here is the URI of the last request, after any redirects the
                         // handler followed. A page whose final host differs from _Host keeps its
                         // OK result, but its links are not collected. This is how external links

@@ -80,8 +80,10 @@ namespace SiteLinkChecker.Tests {
         public void CheckListsEveryLinkWithItsResult() {
             using Site site = new Site(new Dictionary<string, string> {
                 ["/"] = "<a href=\"good.html\">g</a><a href='missing.html'>m</a><a href=doc.pdf>p</a><a href=\"img.png\">i</a>" +
-                        "<!-- <a href=\"hidden.html\">h</a> --><frameset><frame src=\"framed.html\"></frameset>",
+                        "<!-- <a href=\"hidden.html\">h</a> --><frameset><frame src=\"framed.html\"></frameset>" +
+                        "<a href=\"mailto:a@b.c\">@</a><a href=\"sub/\">s</a>",
                 ["/good.html"] = "ok", ["/doc.pdf"] = "pdf", ["/img.png"] = "png", ["/framed.html"] = "ok",
+                ["/sub/"] = "<a href=\"..\">u</a><a href=\".\">d</a>",
             });
             using Form1 f = Open();
             Get<RadioButton>(f, "rbShowAll").Checked = true;
@@ -94,6 +96,9 @@ namespace SiteLinkChecker.Tests {
                 $"○|200||good.html|{r}good.html|{r}",
                 $"F|200||doc.pdf|{r}doc.pdf|{r}",
                 $"G|200||img.png|{r}img.png|{r}",
+                $"○|200||sub/|{r}sub/|{r}",
+                $"○|200||..|{r}|{r}sub/",
+                $"○|200||.|{r}sub/|{r}sub/",
             }.OrderBy(x => x), Rows(f).OrderBy(x => x));
             Assert.Equal(site.Root, ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["url"].Value);
         }
@@ -261,7 +266,8 @@ namespace SiteLinkChecker.Tests {
             public void Dispose() => _timer.Dispose();
         }
 
-        /// <summary>A small site on 127.0.0.1: path to HTML body; other paths answer 404.</summary>
+        /// <summary>A small site on 127.0.0.1: path to body; other paths answer 404. Only paths
+        /// ending in / or .html are sent as HTML.</summary>
         sealed class Site : IDisposable {
             public readonly string Root;
             readonly HttpListener _listener = new HttpListener();
@@ -279,7 +285,8 @@ namespace SiteLinkChecker.Tests {
                             bool found = pages.TryGetValue(ctx.Request.Url.AbsolutePath, out string body);
                             byte[] bytes = Encoding.UTF8.GetBytes(body ?? "not found");
                             ctx.Response.StatusCode = found ? 200 : 404;
-                            ctx.Response.ContentType = "text/html; charset=utf-8";
+                            string path = ctx.Request.Url.AbsolutePath;
+                            if (path.EndsWith("/") || path.EndsWith(".html")) ctx.Response.ContentType = "text/html; charset=utf-8";
                             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                             ctx.Response.Close();
                         });
