@@ -282,10 +282,10 @@ namespace SiteLinkChecker.Tests {
                         try { ctx = _listener.GetContext(); } catch { return; }
                         ThreadPool.QueueUserWorkItem(_ => {
                             Thread.Sleep(delayMs);
-                            bool found = pages.TryGetValue(ctx.Request.Url.AbsolutePath, out string body);
+                            string path = ctx.Request.Url.AbsolutePath;
+                            bool found = pages.TryGetValue(path, out string body);
                             byte[] bytes = Encoding.UTF8.GetBytes(body ?? "not found");
                             ctx.Response.StatusCode = found ? 200 : 404;
-                            string path = ctx.Request.Url.AbsolutePath;
                             if (path.EndsWith("/") || path.EndsWith(".html")) ctx.Response.ContentType = "text/html; charset=utf-8";
                             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
                             ctx.Response.Close();
