@@ -31,8 +31,7 @@ namespace SiteLinkChecker {
         private string _strCurrentPath = string.Empty;
         private string _Host = string.Empty;
         /// <summary>
-        /// Completed also matches these marks for colouring, and showResult matches CONST_BAD in
-        /// its RowFilter literal.
+        /// Completed also matches these marks for colouring, and showResult filters on CONST_BAD.
         /// </summary>
         private const string CONST_OK = "○";
         private const string CONST_BAD = "×";
@@ -966,8 +965,7 @@ namespace SiteLinkChecker {
                 _dv.RowFilter = "";
             }
             else {
-                // This literal must match CONST_BAD, or the errors-only view shows no rows.
-                _dv.RowFilter = "result = '×'";
+                _dv.RowFilter = $"{CONST_DATATABLE_RESULT} = '{CONST_BAD}'";
             }
             Completed();
         }
