@@ -478,7 +478,6 @@ namespace SiteLinkChecker {
                 StreamWriter stream = new StreamWriter(saveFileDialog1.FileName, false, Encoding.UTF8);
                 if (hasHeader) {
                     for (int j = 0; j < endCol; j++) {
-                        targetColumn = 0;
                         for (targetColumn = 0; targetColumn < endCol; targetColumn++) {
                             if (dataGridView1.Columns[targetColumn].DisplayIndex == j) {
                                 break;
@@ -501,7 +500,6 @@ namespace SiteLinkChecker {
 
                 for (int j = 0; j < endRow; j++) {
                     for (int i = 0; i < endCol; i++) {
-                        targetColumn = 0;
                         for (targetColumn = 0; targetColumn < endCol; targetColumn++) {
                             if (dataGridView1.Columns[targetColumn].DisplayIndex == i) {
                                 break;
